@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shared state for one grid part. The four-slot maps and links use indexes 0 = N, 1 = S, 2 = E, 3
-/// = W, as numDirToPart maps them.
+/// Shared state for one grid part. The four-slot maps and links use indexes 0 = N, 1 = E, 2 = S, 3
+/// = W, as numDirToPart maps them and OnGUI labels them.
 /// </summary>
 [System.Serializable]
 public class partCommon : MonoBehaviour
@@ -117,8 +117,8 @@ public class partCommon : MonoBehaviour
 		switch (num)
 		{
 			case 0: return linkN;
-			case 1: return linkS;
-			case 2: return linkE;
+			case 1: return linkE;
+			case 2: return linkS;
 			case 3: return linkW;
 		}
 
