@@ -78,6 +78,7 @@ public static class Scene
 		bot.AddComponent<charNav>();
 		bot.AddComponent<charCommon>();
 		bot.AddComponent<botCommon>().mySpotlight = bot.AddComponent<Light>();
+		bot.GetComponent<Light>().spotAngle = 60;
 		Make("Proxtrigger", bot.transform.position).transform.parent = bot.transform;
 		Make("Lasertrigger", bot.transform.position).transform.parent = bot.transform;
 
@@ -150,8 +151,9 @@ public static class Scene
 		{
 			Renderer look = g.GetComponent<Renderer>();
 			LineRenderer beam = look as LineRenderer;
-			Console.WriteLine(g.name + " at " + g.transform.position + (look ? " colour " + look.material.color : "")
-				+ (beam && beam.enabled ? " line " + string.Join(" ", beam.points) : ""));
+			Light spot = g.GetComponent<Light>();
+			Console.WriteLine(g.name + " at " + g.transform.position + (look ? " colour " + (beam ? beam.startColor : look.material.color) : "")
+				+ (beam && beam.enabled ? " line " + string.Join(" ", beam.points) : "") + (spot ? " light " + spot.spotAngle + "°" : ""));
 		}
 	}
 }

@@ -5,8 +5,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>Each test builds the start's scene in a fresh working folder and plays it with the start's commands.</summary>
 public class JobTests : IDisposable
 {
@@ -429,12 +427,10 @@ public class JobTests : IDisposable
 	[Fact]
 	public void F6PutsTheObjectsBackWhereF5SavedThem()
 	{
-		Transform player = GameObject.Find("Player").transform, bot = GameObject.Find("Bot").transform;
-		Do("axes 1 0", "run 20", "key F5", "run 1");
-		Vector3 savedPlayer = player.position, savedBot = bot.position;
-		Do("run 30", "key F6", "run 1");
-		Assert.Equal(savedPlayer, player.position);
-		Assert.Equal(savedBot, bot.position);
+		Do("axes 1 0", "run 20", "axes 0 0", "key F5", "run 1");
+		Vector3[] saved = Engine.objects.Select(g => g.transform.position).ToArray();
+		Do("axes 1 0", "run 30", "axes 0 0", "key F6", "run 1");
+		Assert.Equal(saved, Engine.objects.Select(g => g.transform.position));
 	}
 
 	[Fact]

@@ -203,6 +203,8 @@ namespace UnityEngine
 			doomed.Clear();
 			pressed = null;
 			Time.frames = 0;
+			Input.Release(0);
+			Input.Release(1);
 			Input.Clear();
 			Input.SetAxes(0, 0);
 			Physics.touching.Clear();
