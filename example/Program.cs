@@ -28,7 +28,7 @@ public static class Scene
 		Box("Wall", new Vector3(10.5f, 1, 0), new Vector3(1, 2, 22)).layer = 9;
 		Box("Wall", new Vector3(-10.5f, 1, 0), new Vector3(1, 2, 22)).layer = 9;
 		Box("Wall", new Vector3(0, 1, 0), new Vector3(1, 2, 6)).layer = 9;
-		foreach (Vector3 corner in new[] {new Vector3(-6, 0.35f, -6), new Vector3(6, 0.35f, -6), new Vector3(6, 0.35f, 6), new Vector3(-6, 0.35f, 6)})
+		foreach (Vector3 corner in new[] {new Vector3(-6, 0.7f, -6), new Vector3(6, 0.7f, -6), new Vector3(6, 0.7f, 6), new Vector3(-6, 0.7f, 6)})
 			Make("NavNode", corner).tag = "NavNode";
 
 		// The world camera over the room; the trap board on the right 80% of the screen, the parts menu
@@ -64,7 +64,7 @@ public static class Scene
 			part.transform.Find("PartBag").tag = "PartBag";
 		}
 
-		GameObject player = Box("Player", new Vector3(-3, 0.35f, 0), Vector3.one * 0.7f);
+		GameObject player = Box("Player", new Vector3(-3, 0.7f, 0), new Vector3(0.7f, 1.4f, 0.7f));
 		Body(player, 2, 4);
 		KB_Control control = player.AddComponent<KB_Control>();
 		control.worldCam = worldCam;
@@ -73,7 +73,7 @@ public static class Scene
 		control.trapHolder = trapHolder.transform;
 		player.AddComponent<charCommon>();
 
-		GameObject bot = Box("Bot", new Vector3(3, 0.35f, 0), Vector3.one * 0.7f);
+		GameObject bot = Box("Bot", new Vector3(3, 0.7f, 0), new Vector3(0.7f, 1.4f, 0.7f));
 		Body(bot, 10, 3);
 		bot.AddComponent<charNav>();
 		bot.AddComponent<charCommon>();
@@ -84,7 +84,7 @@ public static class Scene
 
 		Make("SaveLoad", Vector3.zero).AddComponent<objSaveLoad>();
 
-		GameObject mover = Make("Mover", new Vector3(6, 0.35f, -8));
+		GameObject mover = Make("Mover", new Vector3(6, 0.7f, -8));
 		mover.AddComponent<CharacterController>();
 		mover.AddComponent<Movement>();
 	}

@@ -21,11 +21,11 @@ public class KB_Control : MonoBehaviour{
 	
    public void  Update (){
 		
-		// The cursor is projected into the world, flattened to y = 0 and made relative to the
-		// player, so aiming and throwing stay horizontal until the upward lift is added.
+		// The cursor is projected into the world, made relative to the player and flattened to
+		// y = 0, so aiming and throwing stay horizontal until the upward lift is added.
 		Vector3 mouseDirection = worldCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x,Input.mousePosition.y,0));
-		mouseDirection.y = 0;
 		mouseDirection = mouseDirection - this.transform.position;
+		mouseDirection.y = 0;
 	
 	
 	//switch camera modes

@@ -60,7 +60,7 @@ public class JobTests : IDisposable
 	{
 		Get<botCommon>("Bot").enabled = false;
 		Get<Rigidbody>("Bot").velocity = Vector3.zero;
-		GameObject.Find("Bot").transform.position = new Vector3(x, 0.35f, z);
+		GameObject.Find("Bot").transform.position = new Vector3(x, 0.7f, z);
 	}
 
 	[Fact]
@@ -183,12 +183,12 @@ public class JobTests : IDisposable
 		Board();
 		Take("partCounter", At(100, 100));
 		partCommon delay = Take("partDelay", At(101, 100));
-		Do("key w", "press 1", "run 1", "release 1", "run 1", "mouse 310 100", "press 0", "run 1", "release 0", "run 1");
+		Do("key w", "press 1", "run 1", "release 1", "run 1", "mouse 310 285", "press 0", "run 1", "release 0", "run 1");
 		Assert.Contains("sound Sounds/trapThrow", log.ToString());
 		Transform trap = delay.transform.parent;
 		Assert.Equal(2, trap.childCount);
 		Do("run 5");
-		Assert.True(trap.position.z < -0.5f && Math.Abs(trap.position.x + 3) < 0.01f);
+		Assert.True(trap.position.z < -0.5f && trap.position.y > 0.7f && Math.Abs(trap.position.x + 3) < 0.01f);
 		partCommon[] board = GameObject.FindGameObjectsWithTag("Assembled").Select(a => a.transform.parent.GetComponent<partCommon>()).ToArray();
 		Assert.Equal(new Vector3(101, 8, 100), board[1].transform.position);
 		Assert.Same(board[1], board[0].linkE);
@@ -318,7 +318,7 @@ public class JobTests : IDisposable
 	[Fact]
 	public void ABangWithItsInputOnExplodesOnTheBotBesideIt()
 	{
-		Bot(-4, -4.3f);
+		Bot(-4, -5.05f);
 		Board();
 		Take("partLand", At(100, 100));
 		Take("partExplosive", At(101, 100));
@@ -366,15 +366,15 @@ public class JobTests : IDisposable
 	{
 		botCommon bot = Get<botCommon>("Bot");
 		Do("run 1");
-		bot.transform.position = new Vector3(6, 0.35f, 6);
-		bot.patrolPoints = new[] {new Vector3(6, 0.35f, 6), new Vector3(-6, 0.35f, -6)};
+		bot.transform.position = new Vector3(6, 0.7f, 6);
+		bot.patrolPoints = new[] {new Vector3(6, 0.7f, 6), new Vector3(-6, 0.7f, -6)};
 		bot.patrolPointCount = 2;
 		bot.currentPatrolIndex = 0;
 		bot.GetComponent<charNav>().navDone = true;
 		Do("run 1");
 		Vector3[] path = bot.GetComponent<charNav>().path;
 		Assert.Equal(2, path.Length);
-		Assert.Equal(new Vector3(-6, 0.35f, -6), path[1]);
+		Assert.Equal(new Vector3(-6, 0.7f, -6), path[1]);
 		Assert.Equal(36, Math.Abs(path[0].x * path[0].z));
 		for (int i = 0; i < 1500 && !bot.GetComponent<charNav>().navDone; i++)
 			Do("run 1");
@@ -386,9 +386,9 @@ public class JobTests : IDisposable
 	{
 		botCommon bot = Get<botCommon>("Bot");
 		Do("run 1");
-		bot.transform.position = new Vector3(x, 0.35f, z);
+		bot.transform.position = new Vector3(x, 0.7f, z);
 		bot.transform.rotation = Quaternion.LookRotation(Vector3.left);
-		GameObject.Find("Player").transform.position = new Vector3(px, 0.35f, z);
+		GameObject.Find("Player").transform.position = new Vector3(px, 0.7f, z);
 		Do("run 2");
 		Assert.Equal("spot", bot.mode);
 		Assert.Equal(Vector3.zero, bot.rigidbody.velocity);
@@ -415,10 +415,10 @@ public class JobTests : IDisposable
 	{
 		botCommon bot = Chase(3, 1.5f, 0);
 		Do("run 1");
-		GameObject.Find("Player").transform.position = new Vector3(-2, 0.35f, 0);
+		GameObject.Find("Player").transform.position = new Vector3(-2, 0.7f, 0);
 		Do("run 100");
 		Assert.Equal("chase", bot.mode);
-		Assert.InRange((bot.transform.position - new Vector3(1.5f, 0.35f, 0)).magnitude, 0, 1);
+		Assert.InRange((bot.transform.position - new Vector3(1.5f, 0.7f, 0)).magnitude, 0, 1);
 		Do("run 60");
 		Assert.Equal("patrol", bot.mode);
 		Assert.Equal(3, bot.rigidbody.drag);
