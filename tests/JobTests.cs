@@ -68,14 +68,13 @@ public class JobTests : IDisposable
 	{
 		KB_Control player = Get<KB_Control>("Player");
 		player.speedCap = 1;
-		Do("axes 1 0", "run 50");
-		Assert.True(player.transform.position.x > -2.5f && player.transform.position.z == 0);
-		Assert.InRange(player.rigidbody.velocity.magnitude, 0.8f, 1.11f);
+		Board();
+		Do("axes 1 0", "run 20");
+		Assert.Equal(-3, player.transform.position.x);
 		Board();
 		Do("run 50");
-		float stopped = player.transform.position.x;
-		Do("run 10");
-		Assert.InRange(player.transform.position.x - stopped, 0, 0.01f);
+		Assert.True(player.transform.position.x > -2.5f && player.transform.position.z == 0);
+		Assert.InRange(player.rigidbody.velocity.magnitude, 0.8f, 1.11f);
 	}
 
 	[Fact]

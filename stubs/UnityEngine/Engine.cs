@@ -213,7 +213,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.frames++;
-			foreach (MonoBehaviour m in Scripts().Where(m => !m.started))
+			foreach (MonoBehaviour m in Scripts().Where(m => m.enabled && !m.started))
 			{
 				m.started = true;
 				Send(m, "Start");
