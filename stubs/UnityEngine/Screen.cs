@@ -118,9 +118,8 @@ namespace UnityEngine
 	{
 		public Vector3[] points = new Vector3[0];
 		public Color startColor, endColor;
-		public float startWidth, endWidth;
 
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetWidth(float start, float end) {}
 		public void SetVertexCount(int count) { Array.Resize(ref points, count); }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
