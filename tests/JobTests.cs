@@ -298,10 +298,9 @@ public class JobTests : IDisposable
 		Take("partLand", At(100, 100));
 		Take("partLaser", At(101, 100));
 		partCommon counter = Take("partCounter", At(102, 100));
-		LineRenderer beam = null;
 		trapCommon trap = Throw(400, 300);
 		Do("run 3");
-		beam = trap.GetComponent<LineRenderer>();
+		LineRenderer beam = trap.GetComponent<LineRenderer>();
 		Assert.True(beam.enabled);
 		Assert.Equal(-2.65f, beam.points[1].x, 2);
 		Assert.False(counter.anyInputActive());
