@@ -218,7 +218,7 @@ public class JobTests : IDisposable
 	{
 		Bot(8, 8);
 		Board();
-		partCommon land = Take("partLand", At(100, 100));
+		Take("partLand", At(100, 100));
 		partCommon counter = Take("partCounter", At(101, 100));
 		Throw();
 		Do("run 2");
@@ -245,7 +245,7 @@ public class JobTests : IDisposable
 		Bot(8, 8);
 		Board();
 		Take("partLand", At(100, 100));
-		partCommon first = Take("partCounter", At(101, 100));
+		Take("partCounter", At(101, 100));
 		partCommon second = Take("partCounter", At(102, 100));
 		Do("key w", "run 1");
 		Throw();
