@@ -46,27 +46,25 @@ public class KB_Control : MonoBehaviour{
 			// The limit is checked before the 0.1 step, so z can end up to 0.1 past a limit, e.g.
 			// 191.95 after one step from 192.05. The step is per frame, so scroll speed follows
 			// frame rate.
-			var newHeight = partsCam.transform.position.z - .1f;
 			var pos = partsCam.transform.position;
-			pos.z = newHeight;
+			pos.z -= .1f;
 			partsCam.transform.position = pos;
 		//downscroll
 		}else if(Input.mousePosition.y > (Screen.height-Screen.height*0.1f) && Input.mousePosition.y < Screen.height && partsCam.transform.position.z < partsCamMaxLimit && Input.mousePosition.x > 0 && Input.mousePosition.x < Screen.width*0.2f){
-			var newHeight1 = partsCam.transform.position.z + .1f;
-			var pos1 = partsCam.transform.position;
-			pos1.z = newHeight1;
-			partsCam.transform.position = pos1;
+			var pos = partsCam.transform.position;
+			pos.z += .1f;
+			partsCam.transform.position = pos;
 		}
 	}
 	
 	
 	
-	    if ((Input.GetMouseButton(0))){
+	    if (Input.GetMouseButton(0)){
 	        // Returning here also skips the F5/F6 checks below for this frame.
 	        if(!worldCam.enabled) return;
 	        Debug.DrawRay(this.transform.position,mouseDirection);
 	    }
-	if ((Input.GetMouseButtonUp(0))){
+	if (Input.GetMouseButtonUp(0)){
 			if(!worldCam.enabled) return;
 			var assembledGameObjs = GameObject.FindGameObjectsWithTag("Assembled");
 	       	Transform trapClone = null;
