@@ -68,7 +68,7 @@ public class KB_Control : MonoBehaviour{
 			if(!worldCam.enabled) return;
 			var assembledGameObjs = GameObject.FindGameObjectsWithTag("Assembled");
 	       	Transform trapClone = null;
-			Transform trapCloneParent = null;
+			Transform boardCopy = null;
 			Transform trapCloneChild = null;
 			//erstelle einen Trap-Koerper fuer die auszuwerfende Falle
 			trapClone = (Transform)Object.Instantiate(trapHolder, this.transform.position + mouseDirection.normalized * 0.5f, this.transform.rotation);
@@ -78,13 +78,13 @@ public class KB_Control : MonoBehaviour{
 				// Each part is duplicated in place to stay on the board, while the original part
 				// is moved into the thrown body at a tenth of its scale.
 				trapCloneChild = assembledGameObjs[i].transform.parent;
-				trapCloneParent = (Transform)Object.Instantiate(trapCloneChild, trapCloneChild.transform.position, trapCloneChild.transform.rotation);
-				trapCloneParent.gameObject.name = "TrapComponent";
+				boardCopy = (Transform)Object.Instantiate(trapCloneChild, trapCloneChild.transform.position, trapCloneChild.transform.rotation);
+				boardCopy.gameObject.name = "TrapComponent";
 				
 				// Settings go over by index, so the original's array must be at least as long as
 				// the copy's.
-				for (int j = 0; j < trapCloneParent.GetComponent<partCommon>().adjustableSettings.Length; j++){
-					trapCloneParent.GetComponent<partCommon>().adjustableSettings[j] = trapCloneChild.GetComponent<partCommon>().adjustableSettings[j];
+				for (int j = 0; j < boardCopy.GetComponent<partCommon>().adjustableSettings.Length; j++){
+					boardCopy.GetComponent<partCommon>().adjustableSettings[j] = trapCloneChild.GetComponent<partCommon>().adjustableSettings[j];
 				}
 				// Retagging the original's child keeps it out of the next "Assembled" search.
 				trapCloneChild.Find("Assembled").tag = "Throwing";
