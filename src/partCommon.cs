@@ -79,7 +79,7 @@ public class partCommon : MonoBehaviour
 				continue;
 
 			if (numDirToPart(i) != null)
-				activeInputMap[i] = numDirToPart(i).GetComponent<partCommon>().activeOutputMap[(i+2)%4];
+				activeInputMap[i] = numDirToPart(i).activeOutputMap[(i+2)%4];
 		}
 	}
 
@@ -98,21 +98,21 @@ public class partCommon : MonoBehaviour
 	}
 
 	/// <summary>
-	/// onOff is cast to bool, so any other type throws. Only slots marked as outputs change.
+	/// Only slots marked as outputs change.
 	/// </summary>
-	virtual public void allOutputs(object onOff)
+	virtual public void allOutputs(bool onOff)
 	{
 		for (int i = 0; i < 4; i++)
 		{
 			if (outputMap[i])
-				activeOutputMap[i] = (bool) onOff;
+				activeOutputMap[i] = onOff;
 		}
 	}
 
 	/// <summary>
-	/// The switch matches only a boxed int from 0 to 3. Any other value or type returns null.
+	/// Any value other than 0 to 3 returns null.
 	/// </summary>
-	virtual public partCommon numDirToPart(object num)
+	virtual public partCommon numDirToPart(int num)
 	{
 		switch (num)
 		{
@@ -353,8 +353,6 @@ public class partCommon : MonoBehaviour
 
 		// Pixel gap between the type label and the In/Out labels above and below it.
 		float nss = 34;
-
-		Vector3 textCoord= new Vector3();
 
 		Matrix4x4 currentMatrix = GUI.matrix;
 		
