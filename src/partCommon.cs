@@ -173,19 +173,19 @@ public class partCommon : MonoBehaviour
 
 		Vector3 offsetConversion = new Vector3();
 
-		bool currentPartMenu;
+		bool overTrapArea;
 
 		if (Input.mousePosition.x < Screen.width * 0.2f)
-			currentPartMenu = false;
+			overTrapArea = false;
 		else
-			currentPartMenu = true;
+			overTrapArea = true;
 
 		// If the drag crosses between the menu strip and the trap area, the position is shifted to
 		// match the other camera's view. Entering the trap area uses the menu centre (10% of
 		// screen width) as the reference point.
-		if (offsetFromFlag && !currentPartMenu)
+		if (offsetFromFlag && !overTrapArea)
 			offsetConversion = trapCamera.transform.position - partsCamera.transform.position;
-		else if (!offsetFromFlag && currentPartMenu)
+		else if (!offsetFromFlag && overTrapArea)
 			offsetConversion = partsCamera.transform.position - trapCamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.1f, Screen.height/2, 0));
 		else
 			offsetConversion = new Vector3(0,0,0);
@@ -352,7 +352,7 @@ public class partCommon : MonoBehaviour
 			screenPoint = trapCamera.WorldToScreenPoint(this.transform.position);
 
 		// Pixel gap between the type label and the In/Out labels above and below it.
-		float nss = 34;
+		float labelSpacing = 34;
 
 		Matrix4x4 currentMatrix = GUI.matrix;
 		
@@ -363,28 +363,28 @@ public class partCommon : MonoBehaviour
 		GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2), (partType.Length * charWidth), charHeight), partType, middleAligned);
 
 		if (inputMap[0])
-			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) - nss, (partType.Length * charWidth), charHeight), "In", middleAligned);
+			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) - labelSpacing, (partType.Length * charWidth), charHeight), "In", middleAligned);
 		if (outputMap[0])
-			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) - nss, (partType.Length * charWidth), charHeight), "Out", middleAligned);
+			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) - labelSpacing, (partType.Length * charWidth), charHeight), "Out", middleAligned);
 
 		if (inputMap[2])
-			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) + nss, (partType.Length * charWidth), charHeight), "In", middleAligned);
+			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) + labelSpacing, (partType.Length * charWidth), charHeight), "In", middleAligned);
 		if (outputMap[2])
-			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) + nss, (partType.Length * charWidth), charHeight), "Out", middleAligned);
+			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) + labelSpacing, (partType.Length * charWidth), charHeight), "Out", middleAligned);
 
 		// perform east/west
 
 		GUIUtility.RotateAroundPivot(90f, new Vector2(screenPoint.x, Screen.height - screenPoint.y));
 
 		if (inputMap[1])
-			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) - nss, (partType.Length * charWidth), charHeight), "In", middleAligned);
+			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) - labelSpacing, (partType.Length * charWidth), charHeight), "In", middleAligned);
 		if (outputMap[1])
-			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) - nss, (partType.Length * charWidth), charHeight), "Out", middleAligned);
+			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) - labelSpacing, (partType.Length * charWidth), charHeight), "Out", middleAligned);
 		
 		if (inputMap[3])
-			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) + nss, (partType.Length * charWidth), charHeight), "In", middleAligned);
+			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) + labelSpacing, (partType.Length * charWidth), charHeight), "In", middleAligned);
 		if (outputMap[3])
-			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) + nss, (partType.Length * charWidth), charHeight), "Out", middleAligned);
+			GUI.Label(new Rect(screenPoint.x - partType.Length*charWidth/2, Screen.height - screenPoint.y - (charHeight/2) + labelSpacing, (partType.Length * charWidth), charHeight), "Out", middleAligned);
 
 		// Restores the matrix so the description panel below is drawn unrotated.
 		GUI.matrix = currentMatrix;
