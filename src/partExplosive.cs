@@ -39,8 +39,8 @@ public class partExplosive : MonoBehaviour
 		if (common.anyInputActive() == performState)
 		{
 			explosion = Instantiate(explosion, this.transform.position, this.transform.rotation) as Transform;
-			(explosion.GetComponent(typeof(effectExplosion)) as effectExplosion).setParameters(10, 50, 10, (this.transform.parent.GetComponent(typeof(trapCommon)) as trapCommon).surfaceNormal);
-			(explosion.GetComponent(typeof(effectExplosion)) as effectExplosion).explode();
+			explosion.GetComponent<effectExplosion>().setParameters(10, 50, 10, this.transform.parent.GetComponent<trapCommon>().surfaceNormal);
+			explosion.GetComponent<effectExplosion>().explode();
 			Destroy(this.transform.parent.gameObject);
 		}
 	}

@@ -57,7 +57,7 @@ public class partLaser : MonoBehaviour
 			// The ray starts rayClearance (0.2) units out along the trap's surface normal and
 			// follows that normal. Outputs are on only while the first thing hit has a
 			// "Lasertrigger" child. Any other hit, or no hit, turns them off.
-			if (Physics.Raycast(this.transform.position + ((this.transform.parent.GetComponent(typeof(trapCommon)) as trapCommon).surfaceNormal.normalized * rayClearance), (this.transform.parent.GetComponent(typeof(trapCommon)) as trapCommon).surfaceNormal, out hit))
+			if (Physics.Raycast(this.transform.position + (this.transform.parent.GetComponent<trapCommon>().surfaceNormal.normalized * rayClearance), this.transform.parent.GetComponent<trapCommon>().surfaceNormal, out hit))
 			{
 				if (hit.transform.Find("Lasertrigger"))
 				{
@@ -69,7 +69,7 @@ public class partLaser : MonoBehaviour
 					lineRenderer.SetPosition(1, hit.point);
 			}
 			else if (beamCreated)
-				lineRenderer.SetPosition(1, this.transform.parent.transform.position + ((this.transform.parent.GetComponent(typeof(trapCommon)) as trapCommon).surfaceNormal * 100));
+				lineRenderer.SetPosition(1, this.transform.parent.transform.position + (this.transform.parent.GetComponent<trapCommon>().surfaceNormal * 100));
 
 			if (!beamIntegrity) 
 				common.allOutputs(false);
@@ -84,9 +84,7 @@ public class partLaser : MonoBehaviour
 	{
 		beamCreated = true;
 
-		RaycastHit hit = new RaycastHit();
-		
-		lineRenderer = transform.parent.gameObject.AddComponent(typeof(LineRenderer)) as LineRenderer;
+		lineRenderer = transform.parent.gameObject.AddComponent<LineRenderer>();
 		lineRenderer.SetWidth(0.05f, 0.05f);
 		lineRenderer.SetVertexCount(2);
 		lineRenderer.SetPosition(0, this.transform.parent.transform.position);

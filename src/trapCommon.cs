@@ -29,7 +29,7 @@ public class trapCommon : MonoBehaviour
 		AudioSource.PlayClipAtPoint(Resources.Load("Sounds/trapAttachLowSlow", typeof(AudioClip)) as AudioClip, this.transform.position);
 
 		for (int i = 0; i < this.transform.childCount; i++)
-			(this.transform.GetChild(i).GetComponent(typeof(partCommon)) as partCommon).landed = true;
+			this.transform.GetChild(i).GetComponent<partCommon>().landed = true;
 
 		// Contact normals are summed, not averaged. For example, two contacts with normal (0,1,0)
 		// give (0,2,0).
@@ -46,8 +46,8 @@ public class trapCommon : MonoBehaviour
 	{
 		for (int i = 0; i < this.transform.childCount; i++)
 		{
-			(this.transform.GetChild(i).GetComponent(typeof(partCommon)) as partCommon).thrown = true;
-			(this.transform.GetChild(i).GetComponent(typeof(partCommon)) as partCommon).selected = false;
+			this.transform.GetChild(i).GetComponent<partCommon>().thrown = true;
+			this.transform.GetChild(i).GetComponent<partCommon>().selected = false;
 		}
 	}
 
