@@ -29,14 +29,12 @@ public class partExplosive : MonoBehaviour
 
 	public void Update()
 	{
-		bool performState = true;
-
 		if (!common.landed)
 			return;
 
 		// Fires on the first landed frame with any input on. The parent object must have
 		// trapCommon. Destroying the whole parent trap means it fires only once.
-		if (common.anyInputActive() == performState)
+		if (common.anyInputActive())
 		{
 			explosion = Instantiate(explosion, this.transform.position, this.transform.rotation) as Transform;
 			explosion.GetComponent<effectExplosion>().setParameters(10, 50, 10, this.transform.parent.GetComponent<trapCommon>().surfaceNormal);

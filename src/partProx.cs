@@ -50,7 +50,6 @@ public class partProx : MonoBehaviour
 			common.settingsDescription = "W/S adjust range: " + common.adjustableSettings[0];
 		}	
 
-		bool performState = true;
 		// performs a spherical collider scan within the adjustable range. if a proximity trigger is inside... perform!
 
 		if (!common.landed)
@@ -63,18 +62,18 @@ public class partProx : MonoBehaviour
 
 		// For example, setting 3 checks every collider within 3 units of the part. The outputs
 		// turn on if any of them has a "Proxtrigger" child.
-		Collider[] hitCollidersF = Physics.OverlapSphere(common.transform.position, common.adjustableSettings[0]);
+		Collider[] hitColliders = Physics.OverlapSphere(common.transform.position, common.adjustableSettings[0]);
 		bool somethingDetected = false;
 
-		for (int i = 0; i < hitCollidersF.Length; i++)
+		for (int i = 0; i < hitColliders.Length; i++)
 		{
-			if (hitCollidersF[i].transform.Find("Proxtrigger"))
+			if (hitColliders[i].transform.Find("Proxtrigger"))
 			{	common.allOutputs(true);	somethingDetected = true;	}
 		}
 
 		if (!somethingDetected) common.allOutputs(false);
 
-		if (common.activated == performState)
+		if (common.activated)
 		{
 		}
 	}

@@ -33,8 +33,6 @@ public class partTimer : MonoBehaviour
 
 	public void Update()
 	{
-		bool performState = true;
-
 		if (!common.landed)
 			return;
 
@@ -44,7 +42,7 @@ public class partTimer : MonoBehaviour
 
 		if (Time.time - started > threshold)
 			common.allOutputs(true);
-		if (common.anyInputActive() == performState)
+		if (common.anyInputActive())
 		{
 
 		}
