@@ -20,9 +20,6 @@ public class puff : MonoBehaviour
 	{
 		Vector3 position = transform.position;
 		position.z += driftSpeed;
-		transform.position = position;
-
-		position = transform.position;
 		position.y += driftSpeed;
 		transform.position = position;
 	}
