@@ -90,8 +90,9 @@ public class partDelay : MonoBehaviour
 				edgeCheck = false;
 		}
 		
-		// Outputs latch on once counter reaches setting 0, which the keys keep between 0 and 100.
-		if (counter >= common.adjustableSettings[0])
+		// The first flip comes as soon as an input is on, so counter passes setting 0 (kept between 0
+		// and 100 by the keys) once that many seconds have passed; then the outputs latch on.
+		if (counter > common.adjustableSettings[0])
 			common.allOutputs(true);
 	}
 	

@@ -255,7 +255,7 @@ public class JobTests : IDisposable
 	}
 
 	[Fact]
-	public void ADelayTicksWhileItsInputIsOnUntilItsCountReachesItsSetting()
+	public void ADelayTicksWhileItsInputIsOnAndPassesItOnAfterItsSettingInSeconds()
 	{
 		Bot(8, 8);
 		Board();
@@ -266,8 +266,9 @@ public class JobTests : IDisposable
 		Throw();
 		Do("run 25");
 		Assert.Contains("sound Sounds/partClockTick", log.ToString());
+		Do("run 70");
 		Assert.False(counter.anyInputActive());
-		Do("run 40");
+		Do("run 15");
 		Assert.True(counter.anyInputActive());
 	}
 
