@@ -128,7 +128,7 @@ public class partCommon : MonoBehaviour
 	virtual public void OnMouseDown()
 	{
 		// Dragging only works while the trap camera is active.
-		if (!trapCamera.active)
+		if (!trapCamera.enabled)
 			return;
 
 		GameObject[] assemblies = GameObject.FindGameObjectsWithTag("Assembled");
@@ -168,7 +168,7 @@ public class partCommon : MonoBehaviour
 
 	virtual public void OnMouseDrag()
 	{
-		if (!trapCamera.active)
+		if (!trapCamera.enabled)
 			return;
 
 		Vector3 offsetConversion = new Vector3();
@@ -211,7 +211,7 @@ public class partCommon : MonoBehaviour
 
 	virtual public void OnMouseUp()
 	{
-		if (!trapCamera.active)
+		if (!trapCamera.enabled)
 			return;
 
 		// An assembled part released over the menu strip is destroyed and never rescanned.
